@@ -289,25 +289,23 @@ namespace CumulusRealtime
                 SetPressureValues();
 
                 rainToday = Convert.ToDouble(data[todayrainindex], CultureInfo.InvariantCulture);
-                // When a reading passes the top of its rain scale, the scale doubles. Example:
-                // with mm, 5 becomes 10. Only one doubling happens per poll, so a total more than
-                // twice the scale catches up over the next few polls. The multiplier never goes
-                // back down.
-                if (ConvertRain(rainToday) > raintodayScale.Max)
+                // When a reading passes the top of its rain scale, the scale doubles until the
+                // total fits. Example: with mm, 5 becomes 10. The multiplier never goes back down.
+                while (ConvertRain(rainToday) > raintodayScale.Max)
                 {
                     raintodaymaxmultiplier *= 2;
                     raintodayScale.Max = raintodaymaxstart * raintodaymaxmultiplier;
                 }
 
                 rainMonth = Convert.ToDouble(data[monthrainindex], CultureInfo.InvariantCulture);
-                if (ConvertRain(rainMonth) > rainmonthScale.Max)
+                while (ConvertRain(rainMonth) > rainmonthScale.Max)
                 {
                     rainmonthmaxmultiplier *= 2;
                     rainmonthScale.Max = rainmonthmaxstart * rainmonthmaxmultiplier;
                 }
 
                 rainYear = Convert.ToDouble(data[yearrainindex], CultureInfo.InvariantCulture);
-                if (ConvertRain(rainYear) > rainyearScale.Max)
+                while (ConvertRain(rainYear) > rainyearScale.Max)
                 {
                     rainyearmaxmultiplier *= 2;
                     rainyearScale.Max = rainyearmaxstart * rainyearmaxmultiplier;
@@ -465,8 +463,8 @@ namespace CumulusRealtime
 
             windchillBar.Value = ConvertTemp(windChill);
             wcvaluelabel.Text = ConvertTemp(windChill).ToString("F1");
-            // Scales are widened after the values are set, using readings in the station's units
-            // but thresholds that depend on the visitor's unit.
+            // Scales are widened after the values are set, using readings and thresholds in the
+            // visitor's unit.
             SetTempMaxMin(userunits.tunit);
         }
 
@@ -1431,9 +1429,9 @@ namespace CumulusRealtime
         /// </summary>
         void SetTempMaxMin(tempunits tempunit)
         {
-            // minTemp is taken before any conversion, so these thresholds are compared against the
-            // station's units.
-            double minTemp = Math.Min(tempMin, Math.Min(windChill, dewPoint));
+            // The readings are converted, so the thresholds are compared in the unit shown.
+            double minTemp = ConvertTemp(Math.Min(tempMin, Math.Min(windChill, dewPoint)));
+            double tempMax = ConvertTemp(this.tempMax);
 
             switch (tempunit)
             {
@@ -1457,15 +1455,13 @@ namespace CumulusRealtime
                         windchillScale.Min = 0;
                     }
 
-                    // This test is not chained to the ones below it, so when tempMax is above 120
-                    // the next test overwrites 150 with 120.
                     if (tempMax > 120)
                     {
                         templinearScale.Max = 150;
                         dewpointScale.Max = 150;
                         windchillScale.Max = 150;
                     }
-                    if (tempMax > 100)
+                    else if (tempMax > 100)
                     {
                         templinearScale.Max = 120;
                         dewpointScale.Max = 120;
@@ -1505,14 +1501,13 @@ namespace CumulusRealtime
                         windchillScale.Min = -10;
                     }
 
-                    // This test is also unchained, so above 50 the Max ends up at 50, not 60.
                     if (tempMax > 50)
                     {
                         templinearScale.Max = 60;
                         dewpointScale.Max = 60;
                         windchillScale.Max = 60;
                     }
-                    if (tempMax > 40)
+                    else if (tempMax > 40)
                     {
                         templinearScale.Max = 50;
                         dewpointScale.Max = 50;

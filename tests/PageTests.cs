@@ -118,5 +118,33 @@ namespace CumulusRealtime.Tests
                 Assert.DoesNotContain("full screen", Plugin.Render().Split('\n'));
             }
         }
+
+        [Fact]
+        public void TemperatureScalesTakeTheirBoundsFromTheDaysLowAndHighInTheShownUnit()
+        {
+            using (Station station = new Station("", Station.Fields((14, "C"), (26, "55"))))
+            {
+                Station.WaitFor("templinearScale: -10..60", "dewpointScale: -10..60", "windchillScale: -10..60");
+                // 45 °C is 113 °F and -5 °C is 23 °F.
+                station.Line = Station.Fields((14, "C"), (26, "45"), (28, "-5"));
+                Plugin.Click("frb");
+                Station.WaitFor("tempunitlabel: °F", "templinearScale: 0..120", "dewpointScale: 0..120", "windchillScale: 0..120");
+            }
+            using (new Station("", Station.Fields((14, "F"), (26, "125"))))
+            {
+                Station.WaitFor("templinearScale: 0..150", "dewpointScale: 0..150", "windchillScale: 0..150");
+            }
+        }
+
+        [Fact]
+        public void RainScaleDoublesUntilTheTotalFitsOnTheFirstPoll()
+        {
+            using (Station station = new Station("", null))
+            {
+                station.Once = true;
+                station.Line = Station.Fields((9, "25"));
+                Station.WaitFor("raintodayvaluelabel: 25.00", "raintodayScale: 0..40");
+            }
+        }
     }
 }
