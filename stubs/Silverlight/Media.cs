@@ -40,7 +40,7 @@ namespace System.Windows.Media
             Color = color;
         }
 
-        public Color Color { get; set; }
+        public Color Color { get; }
     }
 
     public class LinearGradientBrush : Brush

@@ -101,9 +101,9 @@ namespace System.Windows
             Y = y;
         }
 
-        public double X { get; set; }
+        public double X { get; }
 
-        public double Y { get; set; }
+        public double Y { get; }
     }
 
     public struct Duration
