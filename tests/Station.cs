@@ -19,6 +19,8 @@ namespace CumulusRealtime.Tests
     {
         readonly HttpListener listener = new HttpListener();
 
+        volatile bool closed;
+
         public string Settings;
 
         public string Line;
@@ -47,35 +49,31 @@ namespace CumulusRealtime.Tests
 
         void Serve()
         {
-            while (listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
+                while (true)
                 {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                bool realtime = context.Request.Url.AbsolutePath == "/realtime.txt";
-                string body = realtime ? Line : Settings;
-                if (realtime && Once)
-                {
-                    Line = null;
-                }
-                if (realtime)
-                {
-                    Interlocked.Increment(ref Requests);
-                    if (body != null)
+                    HttpListenerContext context = listener.GetContext();
+                    bool realtime = context.Request.Url.AbsolutePath == "/realtime.txt";
+                    string body = realtime ? Line : Settings;
+                    if (realtime)
                     {
-                        Interlocked.Increment(ref Served);
+                        if (Once)
+                        {
+                            Line = null;
+                        }
+                        Interlocked.Increment(ref Requests);
+                        Served += body == null ? 0 : 1;
                     }
+                    context.Response.StatusCode = body == null ? 404 : 200;
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
                 }
-                context.Response.StatusCode = body == null ? 404 : 200;
-                byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+            }
+            catch (Exception) when (closed)
+            {
+                // Closed by Dispose.
             }
         }
 
@@ -114,6 +112,7 @@ namespace CumulusRealtime.Tests
 
         public void Dispose()
         {
+            closed = true;
             listener.Close();
         }
     }
