@@ -199,13 +199,14 @@ namespace CumulusRealtime
             {
                 using (StreamReader dataReader = new System.IO.StreamReader(dataStream))
                 {
-                    // Only the first line of the file is read. Anything after it is ignored.
+                    // Only the first line of the file is read. Anything after it is ignored; an
+                    // empty file gives no line, and is dropped below as a short line.
                     dataString = dataReader.ReadLine();
                     dataReader.Close();
                 }
                 dataStream.Close();
             }
-            string[] data = dataString.Split(' ');
+            string[] data = (dataString ?? "").Split(' ');
             
             // Lines with minrealtimeitems fields or fewer are dropped without a message. The
             // highest index read is 40, so any line with at least 48 fields passes.
@@ -860,6 +861,7 @@ namespace CumulusRealtime
             
                 Stream stream = e.Result;
                 XDocument xmlfile = XDocument.Load(stream);
+                stream.Close();
 
                 // Every "initialisation" element anywhere in the file is applied in order, so a
                 // later one overrides an earlier one.
@@ -979,8 +981,8 @@ namespace CumulusRealtime
             }
             catch (Exception)
             {
-                gradientstop1.Color = Color.FromArgb(255, 180, 180, 180);
-                //use grey
+                gradientstop1.Color = Color.FromArgb(255, 0, 0, 0);
+                //use black
             }
             gradientstop1.Offset = 1;
             background.GradientStops.Add(gradientstop1);
@@ -992,8 +994,8 @@ namespace CumulusRealtime
             }
             catch (Exception)
             {
-                gradientstop2.Color = Color.FromArgb(255, 0, 0, 0);
-                //use black
+                gradientstop2.Color = Color.FromArgb(255, 180, 180, 180);
+                //use grey
             }
             gradientstop2.Offset =0;
             background.GradientStops.Add(gradientstop2);

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -55,6 +57,16 @@ namespace CumulusRealtime.Tests
 
                 station.Line = string.Join(" ", Reading.Replace("12:34:56", "12:35:00").Replace("21.5", "25.0").Split(' ').Take(47));
                 station.WaitForRequests(3);
+                Station.WaitFor("myTextBlock: Hilltop - 12:34:56", "tempvaluelabel: 21.5");
+
+                // An empty file, as while the station uploads it, is dropped too; the plug-in
+                // reports no exception from the handler.
+                StringWriter errors = new StringWriter();
+                Console.SetError(errors);
+                station.Line = "";
+                station.WaitForRequests(3);
+                Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+                Assert.Equal("", errors.ToString());
                 Station.WaitFor("myTextBlock: Hilltop - 12:34:56", "tempvaluelabel: 21.5");
             }
         }
