@@ -61,11 +61,12 @@ namespace CumulusRealtime.Tests
 
                 // An empty file, as while the station uploads it, is dropped too; the plug-in
                 // reports no exception from the handler.
+                TextWriter standardError = Console.Error;
                 StringWriter errors = new StringWriter();
                 Console.SetError(errors);
                 station.Line = "";
                 station.WaitForRequests(3);
-                Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+                Console.SetError(standardError);
                 Assert.Equal("", errors.ToString());
                 Station.WaitFor("myTextBlock: Hilltop - 12:34:56", "tempvaluelabel: 21.5");
             }
