@@ -1207,9 +1207,7 @@ namespace CumulusRealtime
                     gustrange.Max=40;
                     gustrange.Min=30;
                     gustscale.MiddleTicks=5;
-                    // The constant rainunitindex is used here as a plain tick count (16), not as
-                    // an index into the data.
-                    gustscale.MajorTicks=rainunitindex;
+                    gustscale.MajorTicks=16;
                     gustscale.MajorTickStep=5;
                     
                     windunitlabel.Text = "m/s";
@@ -1218,7 +1216,7 @@ namespace CumulusRealtime
                     windrange.Max=40;
                     windrange.Min=30;
                     windscale.MiddleTicks=5;
-                    windscale.MajorTicks=rainunitindex;
+                    windscale.MajorTicks=16;
                     windscale.MajorTickStep=5;
                     break;
                 case windunits.kph:
@@ -1296,8 +1294,7 @@ namespace CumulusRealtime
                         raintodaymaxstart = 1;
                         raintodayScale.Max = raintodaymaxstart * raintodaymaxmultiplier;
                         raintodayScale.MajorTicks = 2;
-                        // The constant pressureindex is used here as a tick count (10).
-                        raintodayScale.MinorTicks = pressureindex;
+                        raintodayScale.MinorTicks = 10;
 
                         rainmonthunitlabel.Text = "in";
                         rainmonthmaxstart = 4;
@@ -1306,9 +1303,7 @@ namespace CumulusRealtime
                         rainmonthScale.MinorTicks = 4;
 
                         rainyearunitlabel.Text = "in";
-                        // The constant gust10highindex is used as a value here, making the yearly
-                        // rain scale start at 40 in.
-                        rainyearmaxstart = gust10highindex;
+                        rainyearmaxstart = 40;
                         rainyearScale.Max = rainyearmaxstart * rainyearmaxmultiplier;
                         rainyearScale.MajorTicks = 4;
                         rainyearScale.MinorTicks = 4;
@@ -1320,19 +1315,19 @@ namespace CumulusRealtime
                         raintodayunitlabel.Text = "mm";
                         raintodaymaxstart = 5;
                         raintodayScale.Max = raintodaymaxstart * raintodaymaxmultiplier;
-                        raintodayScale.MajorTicks = pressureindex;
+                        raintodayScale.MajorTicks = 10;
                         raintodayScale.MinorTicks = 1;
 
                         rainmonthunitlabel.Text = "mm";
                         rainmonthmaxstart = 50;
                         rainmonthScale.Max = rainmonthmaxstart * rainmonthmaxmultiplier;
-                        rainmonthScale.MajorTicks = pressureindex;
+                        rainmonthScale.MajorTicks = 10;
                         rainmonthScale.MinorTicks = 1;
 
                         rainyearunitlabel.Text = "mm";
                         rainyearmaxstart = 500;
                         rainyearScale.Max = rainyearmaxstart * rainyearmaxmultiplier;
-                        rainyearScale.MajorTicks = pressureindex;
+                        rainyearScale.MajorTicks = 10;
                         rainyearScale.MinorTicks = 1;
                         break;
                     }
@@ -1368,7 +1363,7 @@ namespace CumulusRealtime
                     barometerScale.Min = 28;
                     barometerScale.Max = 31;
                     barometerScale.MajorTickStep = 1;
-                    barometerScale.MinorTicks = pressureindex;
+                    barometerScale.MinorTicks = 10;
                     presstrendunitlabel.Text = "inHg/hr";
                     break;
             }
