@@ -323,7 +323,7 @@ namespace CumulusRealtime
         /// </summary>
         double ConvertRain(double rain)
         {
-            double temp = rain;
+            double converted = rain;
 
             if (units.runit == userunits.runit)
             {
@@ -332,13 +332,13 @@ namespace CumulusRealtime
             switch (units.runit)
             {
                 case rainunits.mm:
-                    temp = rain * 0.0393700787;
+                    converted = rain * 0.0393700787;
                     break;
                 case rainunits.inch:
-                    temp = rain * 25.4;
+                    converted = rain * 25.4;
                     break;
             }
-            return temp;
+            return converted;
         }
         /// <summary>
         /// Converts pressure from the station's units into the visitor's units. mb and hPa are the
@@ -347,7 +347,7 @@ namespace CumulusRealtime
         /// </summary>
         double ConvertPressure(double press)
         {
-            double temp = press;
+            double converted = press;
 
             if (units.punit == userunits.punit)
             {
@@ -359,11 +359,11 @@ namespace CumulusRealtime
                     {
                         if (userunits.punit == pressureunits.inHg)
                         {
-                            temp = press * 0.0295301;
+                            converted = press * 0.0295301;
                         }
                         else  //convert to hpa?
                         {
-                            temp = press;
+                            converted = press;
                         }
                         break;
                     }
@@ -372,21 +372,21 @@ namespace CumulusRealtime
                     {
                         if (userunits.punit == pressureunits.inHg)
                         {
-                            temp = press * 0.0295301;
+                            converted = press * 0.0295301;
                         }
                         else //convert to hpa - no conversion needed!
                         {
-                            temp = press;
+                            converted = press;
                         }
                         break;
                     }
                 case pressureunits.inHg:
                     {
-                        temp = press * 33.8637526;
+                        converted = press * 33.8637526;
                         break;
                     }
             }
-            return temp;
+            return converted;
         }
         #endregion
         void SetWindValues()
@@ -515,7 +515,7 @@ namespace CumulusRealtime
         /// </summary>
         double ConvertTemp(double temp)
         {
-            double tempF = temp;
+            double converted = temp;
 
             if (units.tunit == userunits.tunit)
             {
@@ -524,13 +524,13 @@ namespace CumulusRealtime
             switch (units.tunit)
             {
                 case tempunits.c:
-                    tempF = ((temp * 9) / 5 + 32);
+                    converted = ((temp * 9) / 5 + 32);
                     break;
                 case tempunits.f:
-                    tempF = ((temp - 32) * 5 / 9);
+                    converted = ((temp - 32) * 5 / 9);
                     break;
             }
-            return tempF;
+            return converted;
         }
 
         /// <summary>
@@ -539,7 +539,7 @@ namespace CumulusRealtime
         /// </summary>
         double ConvertTempTrend(double temp)
         {
-            double tempF = temp;
+            double converted = temp;
 
             if (units.tunit == userunits.tunit)
             {
@@ -548,22 +548,21 @@ namespace CumulusRealtime
             switch (units.tunit)
             {
                 case tempunits.c:
-                    tempF = ((temp * 9) / 5);
+                    converted = ((temp * 9) / 5);
                     break;
                 case tempunits.f:
-                    tempF = (temp * 5 / 9);
+                    converted = (temp * 5 / 9);
                     break;
             }
-            return tempF;
+            return converted;
         }
 
         /// <summary>
-        /// Converts wind from the station's units to the visitor's. The local is named mph but
-        /// holds the result in whatever unit was chosen. Example: 10 m/s x 3.6 = 36 km/h.
+        /// Converts wind from the station's units to the visitor's. Example: 10 m/s x 3.6 = 36 km/h.
         /// </summary>
         double ConvertWindSpeed(double speed)
         {
-            double mph = speed;
+            double converted = speed;
 
             if (units.wunit == userunits.wunit)     //no conversion needed!
             {
@@ -578,17 +577,17 @@ namespace CumulusRealtime
                         {
                             case windunits.mph:
                                 {
-                                    mph = speed * 2.23693629;
+                                    converted = speed * 2.23693629;
                                     break;
                                 }
                             case windunits.kph:
                                 {
-                                    mph = speed * 3.6;
+                                    converted = speed * 3.6;
                                     break;
                                 }
                             case windunits.kts:
                                 {
-                                    mph = speed * 1.94384449;
+                                    converted = speed * 1.94384449;
                                     break;
                                 }
                         }
@@ -600,17 +599,17 @@ namespace CumulusRealtime
                         {
                             case windunits.ms:
                                 {
-                                    mph = speed * 0.44704;
+                                    converted = speed * 0.44704;
                                     break;
                                 }
                             case windunits.kph:
                                 {
-                                    mph = speed * 1.609344;  //note Davis uses 1.60965 for kph
+                                    converted = speed * 1.609344;  //note Davis uses 1.60965 for kph
                                     break;
                                 }
                             case windunits.kts:
                                 {
-                                    mph = speed * 0.868976242;
+                                    converted = speed * 0.868976242;
                                     break;
                                 }
                         }
@@ -622,17 +621,17 @@ namespace CumulusRealtime
                         {
                             case windunits.mph:
                                 {
-                                    mph = speed * 0.621371192;
+                                    converted = speed * 0.621371192;
                                     break;
                                 }
                             case windunits.ms:
                                 {
-                                    mph = speed * 0.277777778;
+                                    converted = speed * 0.277777778;
                                     break;
                                 }
                             case windunits.kts:
                                 {
-                                    mph = speed * 0.539956803;
+                                    converted = speed * 0.539956803;
                                     break;
                                 }
                         }
@@ -645,17 +644,17 @@ namespace CumulusRealtime
                         {
                             case windunits.mph:
                                 {
-                                    mph = speed * 1.15077945;
+                                    converted = speed * 1.15077945;
                                     break;
                                 }
                             case windunits.kph:
                                 {
-                                    mph = speed * 1.852;
+                                    converted = speed * 1.852;
                                     break;
                                 }
                             case windunits.ms:
                                 {
-                                    mph = speed * 0.514444444;
+                                    converted = speed * 0.514444444;
                                     break;
                                 }
                         }
@@ -663,7 +662,7 @@ namespace CumulusRealtime
                     }
             }
 
-            return mph;
+            return converted;
         }
 
         // options button clicked to popup window
