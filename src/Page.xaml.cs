@@ -49,8 +49,8 @@ namespace CumulusRealtime
         #region"speed enum"
         bool unitsneeded = true;
 
-        string backstartcolour = "000000";
-        string backendcolour = "B4B4B4";
+        string backbottomcolour = "000000";
+        string backtopcolour = "B4B4B4";
         int raintodaymaxmultiplier = 1;
         int rainmonthmaxmultiplier = 1;
         int rainyearmaxmultiplier = 1;
@@ -891,11 +891,10 @@ namespace CumulusRealtime
                     if (item.Element("annualrainlabel") != null) rainyearlabel.Text = item.Element("annualrainlabel").Value;
                     if (item.Element("fullscreenlabel") != null) fsbutton.Content = item.Element("fullscreenlabel").Value;
 
-                    // The naming is crossed on purpose: the top colour is the gradient stop at
-                    // offset 0 (backendcolour), and the bottom colour is the stop at offset 1
-                    // (backstartcolour).
-                    if (item.Element("backgroundtopcolour") != null) backendcolour = item.Element("backgroundtopcolour").Value;
-                    if (item.Element("backgroundbottomcolour") != null) backstartcolour = item.Element("backgroundbottomcolour").Value;
+                    // The top colour is the gradient stop at offset 0, and the bottom colour is the
+                    // stop at offset 1.
+                    if (item.Element("backgroundtopcolour") != null) backtopcolour = item.Element("backgroundtopcolour").Value;
+                    if (item.Element("backgroundbottomcolour") != null) backbottomcolour = item.Element("backgroundbottomcolour").Value;
 
                     if (item.Element("fontcolour") != null)
                     {
@@ -976,7 +975,7 @@ namespace CumulusRealtime
 
             try
             {
-                gradientstop1.Color = Color.FromArgb(255, Convert.ToByte(backstartcolour.Substring(0, 2), 16), Convert.ToByte(backstartcolour.Substring(2, 2), 16), Convert.ToByte(backstartcolour.Substring(4, 2), 16));
+                gradientstop1.Color = Color.FromArgb(255, Convert.ToByte(backbottomcolour.Substring(0, 2), 16), Convert.ToByte(backbottomcolour.Substring(2, 2), 16), Convert.ToByte(backbottomcolour.Substring(4, 2), 16));
             }
             catch (Exception)
             {
@@ -989,7 +988,7 @@ namespace CumulusRealtime
             GradientStop gradientstop2 = new GradientStop();
             try
             {
-                gradientstop2.Color = Color.FromArgb(255, Convert.ToByte(backendcolour.Substring(0, 2), 16), Convert.ToByte(backendcolour.Substring(2, 2), 16), Convert.ToByte(backendcolour.Substring(4, 2), 16));
+                gradientstop2.Color = Color.FromArgb(255, Convert.ToByte(backtopcolour.Substring(0, 2), 16), Convert.ToByte(backtopcolour.Substring(2, 2), 16), Convert.ToByte(backtopcolour.Substring(4, 2), 16));
             }
             catch (Exception)
             {
